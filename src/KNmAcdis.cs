@@ -19,8 +19,8 @@ namespace KNmAcdisBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -257,7 +257,7 @@ namespace KNmAcdisBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             int valor = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (valor == 1)
             {
@@ -273,11 +273,11 @@ namespace KNmAcdisBD
         
 
         #region FUNCIONES PERSONALIZADAS
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string p_servidor, string p_puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKNmAcdisWCF>(valueA,valueB).Channel;
+            g_servidor = p_servidor;
+            g_puerto = p_puerto;
+            com = new ServiceWrapper<IKNmAcdisWCF>(p_servidor,p_puerto).Channel;
 
         }
 

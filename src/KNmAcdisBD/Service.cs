@@ -10,7 +10,7 @@ namespace KNmAcdisBD
     [Guid("355BC8C4-E42A-4180-8210-A0F917AA48A8")]
     public interface IKNmAcdis
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string p_servidor, string p_puerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 
         int Generic(object pDataIN, out object pDataOUT);
