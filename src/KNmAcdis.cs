@@ -258,8 +258,7 @@ namespace KNmAcdisBD
         private void InicializaServer()
         {
             Set_Appserver(g_servidor, g_puerto);
-            int valor = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
-            if (valor == 1)
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
@@ -290,9 +289,8 @@ namespace KNmAcdisBD
             try
             {
                 g_data_in = p_data_in;
-                object[] vg_data_in = (object[])p_data_in;
                 object[] vg_data_out;
-                int miado = com.ProgramLogin(vg_data_in, out vg_data_out, out p_txtError);
+                int miado = com.ProgramLogin((object[])p_data_in, out vg_data_out, out p_txtError);
                 p_data_out = vg_data_out;
                 return miado;
             }
@@ -403,9 +401,8 @@ namespace KNmAcdisBD
         {
             try
             {
-                object[] varrPrograma = (object[])pArrPrograma;
                 object[] vpDataOUT;
-                com.BuscarPathProgramaArreglo(varrPrograma, pStParams, pStTipUsua, pStCodUsua, out vpDataOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out vpDataOUT);
                 pDataOUT = vpDataOUT;
             }
             catch (FaultException ex)
@@ -429,9 +426,7 @@ namespace KNmAcdisBD
         {
             try
             {
-                object[] vpDataIN = (object[])pDataIN;
-                int miado = com.GenerarRMT(vpDataIN);
-                return miado;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -454,8 +449,7 @@ namespace KNmAcdisBD
         {
             try
             {
-                object[] vpDataIN = (object[])pDataIN;
-                com.AsignaEmpresa(vpDataIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -479,9 +473,8 @@ namespace KNmAcdisBD
             try
             {
 
-                object[] vpDataIN = (object[])pDataIN;
                 object[] vpDataOUT;
-                int miado = com.EjecutarSQL(vpDataIN, out vpDataOUT, out pStError);
+                int miado = com.EjecutarSQL((object[])pDataIN, out vpDataOUT, out pStError);
                 pDataOUT = vpDataOUT;
                 return miado;
             }
@@ -492,18 +485,16 @@ namespace KNmAcdisBD
             catch (CommunicationException ex)
             {
                 InicializaServer();
-                object[] vpDataIN = (object[])pDataIN;
                 object[] vpDataOUT;
-                int miado = com.EjecutarSQL(vpDataIN, out vpDataOUT, out pStError);
+                int miado = com.EjecutarSQL((object[])pDataIN, out vpDataOUT, out pStError);
                 pDataOUT = vpDataOUT;
                 return miado;
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                object[] vpDataIN = (object[])pDataIN;
                 object[] vpDataOUT;
-                int miado = com.EjecutarSQL(vpDataIN, out vpDataOUT, out pStError);
+                int miado = com.EjecutarSQL((object[])pDataIN, out vpDataOUT, out pStError);
                 pDataOUT = vpDataOUT;
                 return miado;
             }
