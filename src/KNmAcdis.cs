@@ -76,7 +76,7 @@ namespace KNmAcdisBD
 
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
         {
-            if ((CommandText == null)) CommandText = "";
+            if (CommandText == null) CommandText = "";
             if (Params is DBNull)
                 Params = "";
             object[] m_Data;
@@ -507,15 +507,15 @@ namespace KNmAcdisBD
         public void Dispose()
         {
 
-            if ((this.com != null))
+            if (this.com != null)
             {
-                if ((((System.ServiceModel.IClientChannel)(this.com)).State == CommunicationState.Faulted))
+                if (((System.ServiceModel.IClientChannel)this.com).State == CommunicationState.Faulted)
                 {
-                    ((System.ServiceModel.IClientChannel)(this.com)).Abort();
+                    ((System.ServiceModel.IClientChannel)this.com).Abort();
                 }
                 else
                 {
-                    ((System.ServiceModel.ICommunicationObject)(this.com)).Close();
+                    ((System.ServiceModel.ICommunicationObject)this.com).Close();
                 }
             }
         }
